@@ -698,6 +698,7 @@ namespace BullishBearish
                 {
                     AddFriend.Tag = "0";
                     AddFriend.Content = "加为好友";
+                    AddFriend.Visibility = Visibility.Visible;
                 }
                 else if (p.IsFriend == "1")
                 {
@@ -907,14 +908,15 @@ namespace BullishBearish
         {
             // f is 1 only when the winners list was restored from a layout. Back then returns to
             // the winners list instead of the call list.
-            flag = 1;
             if (f == 1)
             {
+                flag = 3;
                 YingJiaGridVisble();
                 WindowTitle = "赢家榜";
             }
             else
             {
+                flag = 1;
                 WindowTitle = title;
                 KanZhangDieGridVisble();
             }
@@ -1150,6 +1152,7 @@ namespace BullishBearish
                 if (p.IsFriend == "0")
                 {
                     AddFriend.Content = "加为好友";
+                    AddFriend.Visibility = Visibility.Visible;
                 }
                 else if (p.IsFriend == "1")
                 {
@@ -1196,7 +1199,7 @@ namespace BullishBearish
             p = (BullishBearishInfoMation)YingJiaGrid.SelectedItem;
             if (b.Content.ToString() == "加为好友")
             {
-                YuceInfomation.Clear();
+                YingJiafomation.Clear();
                 plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_ADDFRIEND, "KChat", new object[] { plc.API.GetUsername(), isLogout, p.User });
 
                 foreach (BullishBearishInfoMation bb in YingJiaList)
@@ -1206,7 +1209,7 @@ namespace BullishBearish
                         bb.IsFriend = "2";
                         bb.IsFriendName = "等待确认";
                     }
-                    YuceInfomation.Add(bb);
+                    YingJiafomation.Add(bb);
                 }
             }
             else if (b.Content.ToString() == "开始聊天")
@@ -1369,6 +1372,7 @@ namespace BullishBearish
                         {
                             AddFriend.Tag = "0";
                             AddFriend.Content = "加为好友";
+                            AddFriend.Visibility = Visibility.Visible;
                         }
                         else if (num1[7] == "1")
                         {
