@@ -617,8 +617,14 @@ namespace BullishBearish
             IntPtr intPtr = bitmap.GetHbitmap();
             ImageSource imgSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                 intPtr, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            // The ImageSource holds its own copy, so the GDI handle and the bitmap are freed here.
+            DeleteObject(intPtr);
+            bitmap.Dispose();
             return imgSource;
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         #endregion
 
