@@ -27,7 +27,7 @@ namespace BullishBearish
         /// <summary>
         /// Holds the one-based page number of the most recent page request.
         /// </summary>
-        int Nu;
+        int currentPage;
         int Location; // 在哪个GRID里面。1 看涨信息 2 预测追踪 3 赢家榜
         string title = "";
         List<BullishBearishInfoMation> list = new List<BullishBearishInfoMation>();
@@ -45,10 +45,10 @@ namespace BullishBearish
         /// <summary>
         /// Set to 1 when the winners list is the starting view, and to 0 when an instrument is set.
         /// </summary>
-        int f;
+        int startAtYingJia;
         public event PropertyChangedEventHandler PropertyChanged;
-        string Na = "";
-        string Name = "";
+        string yuCeUser = "";
+        string yuCeName = "";
         string UserName = "";
         #endregion
 
@@ -73,7 +73,7 @@ namespace BullishBearish
         /// <summary>
         /// All three page splitters call this one method, and flag decides which request it sends.
         /// Flag 1 pages the call list, 2 pages prediction history by the selected user's ID, 5
-        /// pages it by Na after a layout restore, and 3 pages the winners list. Every request asks
+        /// pages it by yuCeUser after a layout restore, and 3 pages the winners list. Every request asks
         /// for 10 rows to match PerpageNum.
         /// </summary>
         void showPage(int num)
@@ -83,18 +83,18 @@ namespace BullishBearish
                 plc.API.GetKanZhangDieInfo(1, 10, num, isKZD, currentCodeInfo, PluginRightsCallBackFunc);
             }
             else if (flag == 2)
-                plc.API.GetYuCeInfo("3", 10, num, p.UserID.ToString(), YueceInfoCallBackFunc);
+                plc.API.GetYuCeInfo("3", 10, num, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
             else if (flag == 5)
             {
-                plc.API.GetYuCeInfo("3", 10, num, Na, yuInfoCallbak);
+                plc.API.GetYuCeInfo("3", 10, num, yuCeUser, yuInfoCallbak);
             }
             else if (flag == 3)
             {
                 plc.API.GetYingJiaInfo(2, 10, num, YingJiaCallBackFunc);
             }
-            // The page index is zero-based, so page 0 is stored as 1. The data callbacks copy Nu
+            // The page index is zero-based, so page 0 is stored as 1. The data callbacks copy currentPage
             // into the splitter's Number when rows arrive.
-            Nu = num + 1;
+            currentPage = num + 1;
         }
 
         public plc.CodeInfo CurrentCodeInfo
@@ -175,14 +175,14 @@ namespace BullishBearish
         #region ----------看涨看跌----------
 
         /// <summary>
-        /// t selects the rising (true) or falling (false) call list. Each mode has its own header
+        /// isKanZhang selects the rising (true) or falling (false) call list. Each mode has its own header
         /// row and label set, and only one of the two is visible.
         /// </summary>
-        public void SetCodeInfo(plc.CodeInfo newCodeInfo, bool t)
+        public void SetCodeInfo(plc.CodeInfo newCodeInfo, bool isKanZhang)
         {
             flag = 1;
             SetIn = 1;
-            f = 0;
+            startAtYingJia = 0;
             KanZhangDieGridVisble();
             // The previous instrument's price feed is released before the new one is requested, so
             // updates for the old code stop arriving.
@@ -198,7 +198,7 @@ namespace BullishBearish
             if (newCodeInfo == null)
                 return;
             currentCodeInfo = newCodeInfo;
-            this.isKZD = t;
+            this.isKZD = isKanZhang;
             if (isKZD)
             {
                 KanzhangGrid.Visibility = Visibility.Visible;
@@ -221,7 +221,7 @@ namespace BullishBearish
             lastCodeInfo = newCodeInfo;
             // The first request asks only for the record count with zero size and page. Its
             // "Total" reply starts the paging.
-            plc.API.GetKanZhangDieInfo(2, 0, 0, t, currentCodeInfo, PluginRightsCallBackFunc);
+            plc.API.GetKanZhangDieInfo(2, 0, 0, isKanZhang, currentCodeInfo, PluginRightsCallBackFunc);
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace BullishBearish
                 // Location is set only once a data page has been handled, so SaveLayout writes
                 // whichever view last received rows.
                 dgKanZD.ItemsSource = BullishInfomation;
-                pagespliter.Number = Nu;
+                pagespliter.Number = currentPage;
                 Location = 1;
             });
         }
@@ -634,7 +634,7 @@ namespace BullishBearish
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        BullishBearishInfoMation p;
+        BullishBearishInfoMation selectedRow;
         private void friend_Click(object sender, RoutedEventArgs e)
         {
             Button b = sender as Button;
@@ -645,19 +645,19 @@ namespace BullishBearish
                 MessageBox.Show("请登录后进行操作", "提示");
                 return;
             }
-            p = (BullishBearishInfoMation)dgKanZD.SelectedItem;
+            selectedRow = (BullishBearishInfoMation)dgKanZD.SelectedItem;
             // The button text acts as the action selector. Changing the labels set in the
             // callbacks changes which action a click runs.
             if (b.Content.ToString() == "加为好友")
             {
                 BullishInfomation.Clear();
-                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_ADDFRIEND, "KChat", new object[] { plc.API.GetUsername(), isLogout, p.User });
+                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_ADDFRIEND, "KChat", new object[] { plc.API.GetUsername(), isLogout, selectedRow.User });
 
                 // The grid is refilled from list, with the chosen user's status changed to waiting
                 // for confirmation, so the row updates without a new server request.
                 foreach (BullishBearishInfoMation bb in list)
                 {
-                    if (bb.UserID == p.UserID)
+                    if (bb.UserID == selectedRow.UserID)
                     {
                         bb.IsFriend = "2";
                         bb.IsFriendName = "等待确认";
@@ -667,7 +667,7 @@ namespace BullishBearish
             }
             else if (b.Content.ToString() == "开始聊天")
             {
-                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_CHAT, "KChat", new object[] { plc.API.GetUsername(), isLogout, p.User });
+                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_CHAT, "KChat", new object[] { plc.API.GetUsername(), isLogout, selectedRow.User });
             }
         }
         #endregion
@@ -687,49 +687,49 @@ namespace BullishBearish
             flag = 2;
             SetIn = 2;
             YuCeZhuiGridVisble();
-            p = (BullishBearishInfoMation)dgKanZD.SelectedItem;
-            if (p == null)
+            selectedRow = (BullishBearishInfoMation)dgKanZD.SelectedItem;
+            if (selectedRow == null)
                 return;
-            UserName = p.User;
+            UserName = selectedRow.User;
             Util.Log("看涨跌中的预测追踪 UserName:" + UserName);
-            if (p != null)
+            if (selectedRow != null)
             {
                 // Prediction history and statistics both come back through YueceInfoCallBackFunc,
                 // which tells the replies apart by their prefix.
-                plc.API.GetYuCeInfo("1", 0, 0, p.UserID.ToString(), YueceInfoCallBackFunc);
-                Photos.Source = p.ImageSour;
-                labName.Content = p.UserName;
-                LabZhunQ.Content = p.SureHistory;
-                if (p.IsFriend == "0")
+                plc.API.GetYuCeInfo("1", 0, 0, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
+                Photos.Source = selectedRow.ImageSour;
+                labName.Content = selectedRow.UserName;
+                LabZhunQ.Content = selectedRow.SureHistory;
+                if (selectedRow.IsFriend == "0")
                 {
                     AddFriend.Tag = "0";
                     AddFriend.Content = "加为好友";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "1")
+                else if (selectedRow.IsFriend == "1")
                 {
                     AddFriend.Tag = "1";
                     AddFriend.Content = "开始聊天";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "2")
+                else if (selectedRow.IsFriend == "2")
                 {
                     AddFriend.Tag = "2";
                     AddFriend.Content = "等待确认";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "3")
+                else if (selectedRow.IsFriend == "3")
                 {
                     AddFriend.Tag = "3";
                     AddFriend.Visibility = Visibility.Collapsed;
                 }
-                else if (p.IsFriend == "4")
+                else if (selectedRow.IsFriend == "4")
                 {
                     AddFriend.Tag = "4";
                     AddFriend.Content = "加为好友";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                plc.API.GetYuCeInfo("2", 0, 0, p.UserID.ToString(), YueceInfoCallBackFunc);
+                plc.API.GetYuCeInfo("2", 0, 0, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
             }
 
         }
@@ -896,7 +896,7 @@ namespace BullishBearish
                         }
                     }
                     YuDataZD.ItemsSource = YuceInfomation;
-                    pagespliter1.Number = Nu;
+                    pagespliter1.Number = currentPage;
                     Location = 2;
                 }
             });
@@ -912,9 +912,9 @@ namespace BullishBearish
         /// <param name="e"></param>
         private void Back_Click(object sender, RoutedEventArgs e)
         {
-            // f is 1 only when the winners list was restored from a layout. Back then returns to
+            // startAtYingJia is 1 only when the winners list was restored from a layout. Back then returns to
             // the winners list instead of the call list.
-            if (f == 1)
+            if (startAtYingJia == 1)
             {
                 flag = 3;
                 YingJiaGridVisble();
@@ -1125,7 +1125,7 @@ namespace BullishBearish
                         }
                     }
                     YingJiaGrid.ItemsSource = YingJiafomation;
-                    pagespliter2.Number = Nu;
+                    pagespliter2.Number = currentPage;
                     Location = 3;
                 }
             });
@@ -1144,42 +1144,42 @@ namespace BullishBearish
             // The previous user's history is cleared before the null check, so a click with no
             // selected row does not leave stale rows behind.
             YuceInfomation.Clear();
-            p = (BullishBearishInfoMation)YingJiaGrid.SelectedItem;
-            if (p == null)
+            selectedRow = (BullishBearishInfoMation)YingJiaGrid.SelectedItem;
+            if (selectedRow == null)
                 return;
-            UserName = p.User;
+            UserName = selectedRow.User;
             Util.Log("赢家榜中预测追踪按钮 UserName:" + UserName);
-            if (p != null)
+            if (selectedRow != null)
             {
-                plc.API.GetYuCeInfo("1", 0, 0, p.UserID.ToString(), YueceInfoCallBackFunc);
-                Photos.Source = p.ImageSour;
-                labName.Content = p.UserName;
-                LabZhunQ.Content = p.SureHistory;
-                if (p.IsFriend == "0")
+                plc.API.GetYuCeInfo("1", 0, 0, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
+                Photos.Source = selectedRow.ImageSour;
+                labName.Content = selectedRow.UserName;
+                LabZhunQ.Content = selectedRow.SureHistory;
+                if (selectedRow.IsFriend == "0")
                 {
                     AddFriend.Content = "加为好友";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "1")
+                else if (selectedRow.IsFriend == "1")
                 {
                     AddFriend.Content = "开始聊天";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "2")
+                else if (selectedRow.IsFriend == "2")
                 {
                     AddFriend.Content = "等待确认";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                else if (p.IsFriend == "3")
+                else if (selectedRow.IsFriend == "3")
                 {
                     AddFriend.Visibility = Visibility.Collapsed;
                 }
-                else if (p.IsFriend == "4")
+                else if (selectedRow.IsFriend == "4")
                 {
                     AddFriend.Content = "加为好友";
                     AddFriend.Visibility = Visibility.Visible;
                 }
-                plc.API.GetYuCeInfo("2", 0, 0, p.UserID.ToString(), YueceInfoCallBackFunc);
+                plc.API.GetYuCeInfo("2", 0, 0, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
             }
         }
 
@@ -1202,15 +1202,15 @@ namespace BullishBearish
                 MessageBox.Show("请登录后进行操作", "提示");
                 return;
             }
-            p = (BullishBearishInfoMation)YingJiaGrid.SelectedItem;
+            selectedRow = (BullishBearishInfoMation)YingJiaGrid.SelectedItem;
             if (b.Content.ToString() == "加为好友")
             {
                 YingJiafomation.Clear();
-                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_ADDFRIEND, "KChat", new object[] { plc.API.GetUsername(), isLogout, p.User });
+                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_ADDFRIEND, "KChat", new object[] { plc.API.GetUsername(), isLogout, selectedRow.User });
 
                 foreach (BullishBearishInfoMation bb in YingJiaList)
                 {
-                    if (bb.UserID == p.UserID)
+                    if (bb.UserID == selectedRow.UserID)
                     {
                         bb.IsFriend = "2";
                         bb.IsFriendName = "等待确认";
@@ -1220,7 +1220,7 @@ namespace BullishBearish
             }
             else if (b.Content.ToString() == "开始聊天")
             {
-                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_CHAT, "KChat", new object[] { plc.API.GetUsername(), isLogout, p.User });
+                plc.API.NotifySpecificLoadedPlugin((int)PLUG_ACTION.PLUG_ACTION_KANZD_CHAT, "KChat", new object[] { plc.API.GetUsername(), isLogout, selectedRow.User });
             }
         }
         #endregion
@@ -1249,15 +1249,15 @@ namespace BullishBearish
                 flag = 5;
                 YuCeZhuiGridVisble1();
                 // A saved UserName of the form "id name" restores by its first token, the id.
-                Name = (arg[1] as string).Split(' ')[0];
+                yuCeName = (arg[1] as string).Split(' ')[0];
                 if (( arg[2] as string) == "1")
-                    plc.API.GetUserID(Name, userCallbak);
+                    plc.API.GetUserID(yuCeName, userCallbak);
                 else
                 {
-                    Na = Name;
-                    plc.API.GetYuCeInfo("6", 0, 0, Name, yuInfoCallbak);
-                    plc.API.GetYuCeInfo("2", 0, 0, Name, yuInfoCallbak);
-                    UserName = Name;
+                    yuCeUser = yuCeName;
+                    plc.API.GetYuCeInfo("6", 0, 0, yuCeName, yuInfoCallbak);
+                    plc.API.GetYuCeInfo("2", 0, 0, yuCeName, yuInfoCallbak);
+                    UserName = yuCeName;
                     Util.Log("从默认布局中读取的username ：" + UserName);
                 }
             });
@@ -1269,19 +1269,19 @@ namespace BullishBearish
                 return;
             Application.Current.Dispatcher.Invoke((Action)delegate
             {
-                // A "U " reply carries the resolved ID. Na keeps it so that paging under flag 5
+                // A "U " reply carries the resolved ID. yuCeUser keeps it so that paging under flag 5
                 // queries by ID.
                 if (content.StartsWith("U "))
                 {
 
-                    Na = content.Split(' ')[1];
+                    yuCeUser = content.Split(' ')[1];
                     // The request type carries the original name after "6 ", while the ID is
                     // passed as the user argument.
-                    plc.API.GetYuCeInfo("6 " + Name, 0, 0, Na, yuInfoCallbak);
-                    plc.API.GetYuCeInfo("2", 0, 0, Na, yuInfoCallbak);
+                    plc.API.GetYuCeInfo("6 " + yuCeName, 0, 0, yuCeUser, yuInfoCallbak);
+                    plc.API.GetYuCeInfo("2", 0, 0, yuCeUser, yuInfoCallbak);
                     // UserName becomes "id name" here. AddFriend_Click relies on that two-part
                     // form to pick the name.
-                    UserName = Na + " " + Name;
+                    UserName = yuCeUser + " " + yuCeName;
                     Util.Log("从赢聊中拿到的username ：" + UserName);
 
                 }
@@ -1472,7 +1472,7 @@ namespace BullishBearish
                             }
                         }
                         YuDataZD.ItemsSource = YuceInfomation;
-                        pagespliter1.Number = Nu;
+                        pagespliter1.Number = currentPage;
                         Location = 2;
                     }
                 }
@@ -1567,7 +1567,7 @@ namespace BullishBearish
                         YingJiaGridVisble1();
                         // Marks the winners list as the starting view, so Back from prediction
                         // tracking returns to it.
-                        f = 1;
+                        startAtYingJia = 1;
                         flag = 3;
                         SetIn = 2;
                         WindowTitle = "赢家榜";

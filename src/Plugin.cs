@@ -49,7 +49,7 @@ namespace BullishBearish
                 // Expects paramArray[0] to hold a CodeInfo and paramArray[1] a boxed bool; a
                 // missing or wrong-typed second item throws.
                 plc.CodeInfo ci = paramArray[0] as plc.CodeInfo;
-                bool bAuto = (bool)paramArray[1];
+                bool isKanZhang = (bool)paramArray[1];
 
                 if (singleInstance == null)
                 {
@@ -58,7 +58,7 @@ namespace BullishBearish
 
                 // The code is set before the window is shown, so the panel appears with the new
                 // stock.
-                singleInstance.SetCodeInfo(ci, bAuto);
+                singleInstance.SetCodeInfo(ci, isKanZhang);
                 ShowPluginWindow();
             }
         }
