@@ -80,7 +80,7 @@ namespace BullishBearish
         {
             if (flag == 1)
             {
-                plc.API.GetKanZhangDieInfo(1, 10, num, isKZD, currentCodeInfo, PluginRightsCallBackFunc);
+                plc.API.GetKanZhangDieInfo(1, 10, num, isKZD, currentCodeInfo, KanZhangDieCallBackFunc);
             }
             else if (flag == 2)
                 plc.API.GetYuCeInfo("3", 10, num, selectedRow.UserID.ToString(), YueceInfoCallBackFunc);
@@ -134,7 +134,7 @@ namespace BullishBearish
             WinGrid.Visibility = System.Windows.Visibility.Collapsed;
             Back.Visibility = System.Windows.Visibility.Visible;
         }
-        private void YuCeZhuiGridVisble1()
+        private void YuCeZhuiGridVisbleNoBack()
         {
             YuCeZhuiGrid.Visibility = System.Windows.Visibility.Visible;
             KanZhangDieGrid.Visibility = System.Windows.Visibility.Collapsed;
@@ -163,7 +163,7 @@ namespace BullishBearish
         /// <summary>
         /// 赢家榜Grid的显示与隐藏 从默认布局中进来的
         /// </summary>
-        private void YingJiaGridVisble1()
+        private void YingJiaGridVisbleNoBack()
         {
             YuCeZhuiGrid.Visibility = System.Windows.Visibility.Collapsed;
             KanZhangDieGrid.Visibility = System.Windows.Visibility.Collapsed;
@@ -221,7 +221,7 @@ namespace BullishBearish
             lastCodeInfo = newCodeInfo;
             // The first request asks only for the record count with zero size and page. Its
             // "Total" reply starts the paging.
-            plc.API.GetKanZhangDieInfo(2, 0, 0, isKanZhang, currentCodeInfo, PluginRightsCallBackFunc);
+            plc.API.GetKanZhangDieInfo(2, 0, 0, isKanZhang, currentCodeInfo, KanZhangDieCallBackFunc);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace BullishBearish
         /// 请求数据
         /// </summary>
         /// <param name="content"></param>
-        private void PluginRightsCallBackFunc(string content)
+        private void KanZhangDieCallBackFunc(string content)
         {
             // Replies may arrive when no application exists during shutdown; they are dropped
             // then.
@@ -1247,7 +1247,7 @@ namespace BullishBearish
             {
                 WindowTitle = "预测追踪";
                 flag = 5;
-                YuCeZhuiGridVisble1();
+                YuCeZhuiGridVisbleNoBack();
                 // A saved UserName of the form "id name" restores by its first token, the id.
                 yuCeName = (arg[1] as string).Split(' ')[0];
                 if (( arg[2] as string) == "1")
@@ -1564,7 +1564,7 @@ namespace BullishBearish
                     }
                     else if (node.HasAttribute("YingJia"))
                     {
-                        YingJiaGridVisble1();
+                        YingJiaGridVisbleNoBack();
                         // Marks the winners list as the starting view, so Back from prediction
                         // tracking returns to it.
                         startAtYingJia = 1;
