@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Xml;
 using System.IO;
@@ -14,8 +11,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using KiiikCommon;
 using System.Drawing;
-using System.Windows.Interop;
-using System.Windows.Threading;
 
 namespace BullishBearish
 {
@@ -251,7 +246,7 @@ namespace BullishBearish
                 // A reply beginning "Total" carries only the record count. It resets the view, and
                 // a non-zero count then requests the first page through showPage, whose reply
                 // takes the else branch below.
-                if (content.StartsWith("Total")==true)
+                if (content.StartsWith("Total"))
                 {
                     pagespliter.TotalNum = 0;
                     list.Clear();
@@ -602,8 +597,7 @@ namespace BullishBearish
             // The stream is not disposed, because GDI+ reads from it for as long as the bitmap
             // exists.
             MemoryStream ms = new MemoryStream(bytedata);
-            Bitmap bmpRet = new Bitmap(ms);
-            return bmpRet;
+            return new Bitmap(ms);
         }
 
         public ImageSource ChangeBitmapToImageSource(Bitmap bitmap)
@@ -1535,11 +1529,11 @@ namespace BullishBearish
                 {
                     if (node.HasAttribute("code") && node.HasAttribute("market"))
                     {
-                        string code = node.Attributes["code"].Value.ToString();
-                        string market = node.Attributes["market"].Value.ToString();
+                        string code = node.Attributes["code"].Value;
+                        string market = node.Attributes["market"].Value;
                         // The code and market branch also expects IsKanZD, which SaveLayout always
                         // writes together with them.
-                        string iskzd = node.Attributes["IsKanZD"].Value.ToString();
+                        string iskzd = node.Attributes["IsKanZD"].Value;
                         bool iskanzd = false;
                         if (iskzd.ToLower() == "true")
                         {
@@ -1557,7 +1551,7 @@ namespace BullishBearish
                     }
                     else if (node.HasAttribute("userId"))
                     {
-                        string userID = node.Attributes["userId"].Value.ToString();
+                        string userID = node.Attributes["userId"].Value;
                         // " " as arg[2] takes the direct-query branch in setYuCe, because the
                         // saved value is the user string.
                         setYuCe(new object[] { " ", userID, " " });
