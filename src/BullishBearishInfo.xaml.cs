@@ -36,7 +36,6 @@ namespace BullishBearish
         /// Selects which request showPage sends, and so which view the page splitters drive.
         /// </summary>
         int flag = 0;
-        int SetIn = 0;
         /// <summary>
         /// Set to 1 when the winners list is the starting view, and to 0 when an instrument is set.
         /// </summary>
@@ -176,7 +175,6 @@ namespace BullishBearish
         public void SetCodeInfo(plc.CodeInfo newCodeInfo, bool isKanZhang)
         {
             flag = 1;
-            SetIn = 1;
             startAtYingJia = 0;
             KanZhangDieGridVisble();
             // The previous instrument's price feed is released before the new one is requested, so
@@ -679,7 +677,6 @@ namespace BullishBearish
             // tracking empty.
             WindowTitle = "预测追踪";
             flag = 2;
-            SetIn = 2;
             YuCeZhuiGridVisble();
             selectedRow = (BullishBearishInfoMation)dgKanZD.SelectedItem;
             if (selectedRow == null)
@@ -1004,7 +1001,6 @@ namespace BullishBearish
             // Winners are first counted with request type 1, and showPage then fetches pages with
             // type 2 under flag 3.
             flag = 3;
-            SetIn = 2;
             WindowTitle = "赢家榜";
             YingJiaGridVisble();
             plc.API.GetYingJiaInfo(1, 0, 0, YingJiaCallBackFunc);
@@ -1131,7 +1127,6 @@ namespace BullishBearish
 
         private void ZhuiZhong_Click(object sender, RoutedEventArgs e)
         {
-            SetIn = 3;
             flag = 2;
             WindowTitle = "预测追踪";
             YuCeZhuiGridVisble();
@@ -1563,7 +1558,6 @@ namespace BullishBearish
                         // tracking returns to it.
                         startAtYingJia = 1;
                         flag = 3;
-                        SetIn = 2;
                         WindowTitle = "赢家榜";
                         plc.API.GetYingJiaInfo(1, 0, 0, YingJiaCallBackFunc);
                     }
